@@ -9,8 +9,12 @@ using Xunit;
 
 // Each test starts the game through the player's scenes with a PlayerPrefs file of its own
 // and plays it with the player's commands.
-public class GameTests {
+public class GameTests : IDisposable {
 	readonly string prefs = Path.GetTempFileName();
+
+	public void Dispose() {
+		File.Delete(prefs);
+	}
 
 	static int Now => 60 * DateTime.Now.Hour + DateTime.Now.Minute;
 
