@@ -26,7 +26,7 @@ public class GuiLibrary : MonoBehaviour {
 		float onepercentwidth = Screen.width / 100f;
 		int theX = (int)(onepercentwidth * x);
 		
-		float onepercentheight = Screen.height / 100;
+		float onepercentheight = Screen.height / 100f;
 		int theY = (int)(onepercentheight * y);
 		
 		int Width = (int)(onepercentwidth * w);
@@ -38,13 +38,13 @@ public class GuiLibrary : MonoBehaviour {
 	
 	public static int CalculateWidth (int x) {
 		
-		float onepercentwidth = Screen.width / 100;
+		float onepercentwidth = Screen.width / 100f;
 		return (int)(onepercentwidth * x);
 	
 	}
 	public static int CalculateHeight (int y) {
 		
-		float onepercentheight = Screen.height / 100;
+		float onepercentheight = Screen.height / 100f;
 		return (int)(onepercentheight * y);
 		
 	}

@@ -214,7 +214,7 @@ public static class Application {
 
 public static class Screen {
 	public static int width => 480;
-	public static int height => 800;
+	public static int height { get; set; } = 800;
 }
 
 public static class Debug {

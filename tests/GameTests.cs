@@ -14,6 +14,7 @@ public class GameTests : IDisposable {
 
 	public void Dispose() {
 		File.Delete(prefs);
+		Screen.height = 800;
 	}
 
 	static int Now => 60 * DateTime.Now.Hour + DateTime.Now.Minute;
@@ -258,6 +259,9 @@ public class GameTests : IDisposable {
 		Assert.True(help.FontSize < Player.Find("Winter Olympics Quiz").FontSize);
 		Assert.True(Fits(help, help.FontSize));
 		Assert.False(Fits(help, help.FontSize + 2));
+		Screen.height = 1080;
+		Do("back", "back");
+		Assert.Equal(new Rect(96, 356, 288, 108), Player.Find("Play").Box);
 	}
 
 	static bool Fits(Drawn item, int fontSize) {
