@@ -143,18 +143,18 @@ public class QuizLevelText : MonoBehaviour {
 		int sum;
 	
 		sum = 0;		
-		for (var ac = 0; ac<((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel; ac++){
-			k = ((GameMain)G.GetComponent(typeof(GameMain))).questionState[((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel*(loaded-1)+ac];
+		for (var ac = 0; ac<G.GetComponent<GameMain>().questionsPerLevel; ac++){
+			k = G.GetComponent<GameMain>().questionState[G.GetComponent<GameMain>().questionsPerLevel*(loaded-1)+ac];
 			if (k==1)
 				sum+=1;
 		}
 		
 		
 		GuiLibrary.ToyLabel(new Rect(2, 1, 32, 9), new GUIContent("Level: " + loaded), titleLevelStyle);	
-		GuiLibrary.ToyLabel(new Rect(33, 1, 32, 9), new GUIContent("Total: " + ((GameMain)G.GetComponent(typeof(GameMain))).points), titleTotalStyle);	
+		GuiLibrary.ToyLabel(new Rect(33, 1, 32, 9), new GUIContent("Total: " + G.GetComponent<GameMain>().points), titleTotalStyle);	
 		
 		
-		GuiLibrary.ToyLabel(new Rect(66, 1, 32, 9), new GUIContent(sum + " / " + ((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel + ""), titlePointsStyle);	
+		GuiLibrary.ToyLabel(new Rect(66, 1, 32, 9), new GUIContent(sum + " / " + G.GetComponent<GameMain>().questionsPerLevel + ""), titlePointsStyle);	
 		
 		if (state==0) {			
 
@@ -169,7 +169,7 @@ public class QuizLevelText : MonoBehaviour {
 			for (i=0;i<quizController.quizQuestions;i++){
 
 
-				k = ((GameMain)G.GetComponent(typeof(GameMain))).questionState[(loaded-1)*((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel+i];
+				k = G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+i];
 
 				String[] spl;
 				spl = qA[i].Split(";"[0]);
@@ -213,9 +213,9 @@ public class QuizLevelText : MonoBehaviour {
 			if (Input.GetKeyUp(KeyCode.Escape)&&canEscape){
 				canEscape = false;	
 				Input.ResetInputAxes();
-					((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
-					((GameMain)G.GetComponent(typeof(GameMain))).menu = 2;
-					((GameMain)G.GetComponent(typeof(GameMain))).world = 0;
+					G.GetComponent<GameMain>().SaveToPlayerPrefs();
+					G.GetComponent<GameMain>().menu = 2;
+					G.GetComponent<GameMain>().world = 0;
 					Application.LoadLevel("MainMenu");
 			}  
 			
@@ -232,7 +232,7 @@ public class QuizLevelText : MonoBehaviour {
 			
 			i2=0;
 			
-			k = ((GameMain)G.GetComponent(typeof(GameMain))).questionState[(loaded-1)*((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel+pos];
+			k = G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos];
 			
 			spl = qA[pos].Split(";"[0]);
 			
@@ -252,18 +252,18 @@ public class QuizLevelText : MonoBehaviour {
 				
 				GuiLibrary.ToyLabel(new Rect( 5 , 18, 90 , 25), new GUIContent("\"" + ml + "\""), buttonQuestionStyle);
 
-				if (((GameMain)G.GetComponent(typeof(GameMain))).hints<5){
+				if (G.GetComponent<GameMain>().hints<5){
 					displayHintButton3 = false;
 				}
 				
-				if (((GameMain)G.GetComponent(typeof(GameMain))).hints<2){
+				if (G.GetComponent<GameMain>().hints<2){
 					displayHintButton2 = false;
 				}	
-				if (((GameMain)G.GetComponent(typeof(GameMain))).hints<1){
+				if (G.GetComponent<GameMain>().hints<1){
 					displayHintButton1 = false;
 				}		
 				
-				GuiLibrary.ToyLabel(new Rect(5 , 11, 27, 7), new GUIContent("Hints: " + ((GameMain)G.GetComponent(typeof(GameMain))).hints), hintsLabelStyle);
+				GuiLibrary.ToyLabel(new Rect(5 , 11, 27, 7), new GUIContent("Hints: " + G.GetComponent<GameMain>().hints), hintsLabelStyle);
 				
 				// HINT BUTTONS			
 				if(displayHintButton1){
@@ -305,8 +305,8 @@ public class QuizLevelText : MonoBehaviour {
 							displayHintButton1 = false;
 							displayHintButton2 = false;
 							displayHintButton3 = false;
-							((GameMain)G.GetComponent(typeof(GameMain))).hints = ((GameMain)G.GetComponent(typeof(GameMain))).hints-1;
-							((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
+							G.GetComponent<GameMain>().hints = G.GetComponent<GameMain>().hints-1;
+							G.GetComponent<GameMain>().SaveToPlayerPrefs();
 						
 					}
 				}
@@ -375,8 +375,8 @@ public class QuizLevelText : MonoBehaviour {
 						displayHintButton1 = false;
 						displayHintButton2 = false;
 						displayHintButton3 = false;
-						((GameMain)G.GetComponent(typeof(GameMain))).hints = ((GameMain)G.GetComponent(typeof(GameMain))).hints-2;
-						((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
+						G.GetComponent<GameMain>().hints = G.GetComponent<GameMain>().hints-2;
+						G.GetComponent<GameMain>().SaveToPlayerPrefs();
 					}
 				}
 		
@@ -405,8 +405,8 @@ public class QuizLevelText : MonoBehaviour {
 						displayHintButton1 = false;
 						displayHintButton2 = false;
 						displayHintButton3 = false;
-						((GameMain)G.GetComponent(typeof(GameMain))).hints = ((GameMain)G.GetComponent(typeof(GameMain))).hints-5;
-						((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
+						G.GetComponent<GameMain>().hints = G.GetComponent<GameMain>().hints-5;
+						G.GetComponent<GameMain>().SaveToPlayerPrefs();
 					}
 				}
 		
@@ -467,20 +467,20 @@ public class QuizLevelText : MonoBehaviour {
 	
 	
 				if (ar==correctPos){		
-						((GameMain)G.GetComponent(typeof(GameMain))).points = ((GameMain)G.GetComponent(typeof(GameMain))).points +1;
-						if ( ((GameMain)G.GetComponent(typeof(GameMain))).points % 2 == 0){
-							((GameMain)G.GetComponent(typeof(GameMain))).hints = ((GameMain)G.GetComponent(typeof(GameMain))).hints +1;					
+						G.GetComponent<GameMain>().points = G.GetComponent<GameMain>().points +1;
+						if ( G.GetComponent<GameMain>().points % 2 == 0){
+							G.GetComponent<GameMain>().hints = G.GetComponent<GameMain>().hints +1;					
 						}
-						((GameMain)G.GetComponent(typeof(GameMain))).questionState[(loaded-1)*((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel+pos] = 1;
-						((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
+						G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos] = 1;
+						G.GetComponent<GameMain>().SaveToPlayerPrefs();
 									
 				}else if (ar>0){
 
 					
 					System.DateTime dt = System.DateTime.Now;
 					int dt2 = 60 * dt.Hour + dt.Minute;	
-					((GameMain)G.GetComponent(typeof(GameMain))).questionState[(loaded-1)*((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel+pos] = -dt2;
-					((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
+					G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos] = -dt2;
+					G.GetComponent<GameMain>().SaveToPlayerPrefs();
 				
 				}
 					
@@ -505,7 +505,7 @@ public class QuizLevelText : MonoBehaviour {
 				
 					System.DateTime dt = System.DateTime.Now;
 					int dt2 = 60 * dt.Hour + dt.Minute;	
-					int rem = ((GameMain)G.GetComponent(typeof(GameMain))).questionLockTime - (dt2-(Mathf.Abs(k)));	
+					int rem = G.GetComponent<GameMain>().questionLockTime - (dt2-(Mathf.Abs(k)));	
 			
 					GuiLibrary.ToyLabel(new Rect(1 , 11, 98 , 30), new GUIContent("Wrong!"), wrongAnswerStyle);					
 					GuiLibrary.ToyLabel(new Rect(10 , 30, 80 , 20), new GUIContent("You can try again in " + rem + " minutes!"), wrongAnswerStyle);
@@ -551,7 +551,7 @@ public class QuizLevelText : MonoBehaviour {
 				k = 0;
 				for (i=0;i<quizController.quizQuestions;i++){
 								
-					k = ((GameMain)G.GetComponent(typeof(GameMain))).questionState[(loaded-1)*((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel+i];
+					k = G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+i];
 	
 					if (k==1)
 						gotPoints++;
@@ -569,13 +569,13 @@ public class QuizLevelText : MonoBehaviour {
 
 				// COMPLETED ALL QUESTIONS
 				if (k > 0)
-					if (((GameMain)G.GetComponent(typeof(GameMain))).world1completed == 0){ // World1	
+					if (G.GetComponent<GameMain>().world1completed == 0){ // World1	
 				
-						int amountOfQuestions = ((GameMain)G.GetComponent(typeof(GameMain))).questionsPerLevel*((GameMain)G.GetComponent(typeof(GameMain))).levelsPerWorld;
+						int amountOfQuestions = G.GetComponent<GameMain>().questionsPerLevel*G.GetComponent<GameMain>().levelsPerWorld;
 						int from = 0 * amountOfQuestions;
 						bool superDone = true;
 						for (j = from;j<(from + amountOfQuestions);j++)						
-							if (((GameMain)G.GetComponent(typeof(GameMain))).questionState[j] != 1)
+							if (G.GetComponent<GameMain>().questionState[j] != 1)
 								superDone = false;
 						
 						if (superDone){		
@@ -585,8 +585,8 @@ public class QuizLevelText : MonoBehaviour {
 									GuiLibrary.ToyLabel(new Rect(10 , 40, 80 , 20), new GUIContent("You cleared all levels!"), titleStyle);
 									if(GuiLibrary.ToyButton(new Rect( 30 , 60 , 40 , 15), new GUIContent("Continue"), txtBtnListStyle)){					
 										state = 0;
-										((GameMain)G.GetComponent(typeof(GameMain))).world1completed = 1;
-										((GameMain)G.GetComponent(typeof(GameMain))).SaveToPlayerPrefs();
+										G.GetComponent<GameMain>().world1completed = 1;
+										G.GetComponent<GameMain>().SaveToPlayerPrefs();
 									}
 						} else {
 							state = 0;

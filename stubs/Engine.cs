@@ -73,10 +73,6 @@ public class GameObject {
 		return components.OfType<T>().FirstOrDefault();
 	}
 
-	public Component GetComponent(Type type) {
-		return components.FirstOrDefault(type.IsInstanceOfType);
-	}
-
 	public static GameObject FindGameObjectWithTag(string tag) {
 		return Engine.objects.FirstOrDefault(o => o.tag == tag);
 	}
