@@ -174,16 +174,16 @@ public class QuizLevelText : MonoBehaviour {
 				String[] spl;
 				spl = qA[i].Split(";"[0]);
 
-				String ml;
-				String shortml;
-				ml = spl[0];
-				shortml = ml.Length > 20 ? ml.Substring(0, 20) + "..." : ml;
+				String question;
+				String shortQuestion;
+				question = spl[0];
+				shortQuestion = question.Length > 20 ? question.Substring(0, 20) + "..." : question;
 
 				if (k==0){
 					if(GuiLibrary.ToyButton(new Rect( 4 , 0 + i * 11 , 86 , 10), new GUIContent(""), txtBtnListStyle)&&canTap){		
 						state = i+1;
 					}
-					GuiLibrary.ToyLabel(new Rect( 4 , 0 + i * 11 , 66 , 10), new GUIContent(""+ shortml), txtBtnListStyle);
+					GuiLibrary.ToyLabel(new Rect( 4 , 0 + i * 11 , 66 , 10), new GUIContent(""+ shortQuestion), txtBtnListStyle);
 					GuiLibrary.ToyLabel(new Rect( 70 , 0 + i * 11 , 16 , 10), new GUIContent("Q"), txtCorrectStyle);
 				}
 		
@@ -191,7 +191,7 @@ public class QuizLevelText : MonoBehaviour {
 					if(GuiLibrary.ToyButton(new Rect( 4 , 0 + i * 11 , 86 , 10), new GUIContent(""), txtBtnListStyle)&&canTap){
 						state = i+1;
 					}
-					GuiLibrary.ToyLabel(new Rect( 4 , 0 + i * 11 , 66 , 10), new GUIContent(""+shortml), txtBtnListStyle);
+					GuiLibrary.ToyLabel(new Rect( 4 , 0 + i * 11 , 66 , 10), new GUIContent(""+shortQuestion), txtBtnListStyle);
 					GuiLibrary.ToyLabel(new Rect( 70 , 0 + i * 11 , 16 , 10), new GUIContent("O"), txtCorrectGreenStyle);
 				}
 
@@ -199,7 +199,7 @@ public class QuizLevelText : MonoBehaviour {
 					if(GuiLibrary.ToyButton(new Rect( 4 , 0 + i*11 , 86 , 10), new GUIContent(""), txtBtnListStyle)&&canTap){										
 						state = i+1;
 					}					
-					GuiLibrary.ToyLabel(new Rect( 4 , 0 + i*11 , 66 , 10), new GUIContent(""+shortml), txtBtnListStyle);
+					GuiLibrary.ToyLabel(new Rect( 4 , 0 + i*11 , 66 , 10), new GUIContent(""+shortQuestion), txtBtnListStyle);
 					GuiLibrary.ToyLabel(new Rect(70 , 0 + i * 11 , 16 , 10), new GUIContent("T"), txtCorrectRedStyle);
 				}
 
@@ -227,30 +227,30 @@ public class QuizLevelText : MonoBehaviour {
 			String[] spl;
 			
 			int pos = state -1;
-			int ar = 0;
-			int i2;
+			int chosenAnswer = 0;
+			int wrongAnswer;
 			
-			i2=0;
+			wrongAnswer=0;
 			
 			k = G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos];
 			
 			spl = qA[pos].Split(";"[0]);
 			
-			String ml;
-			String ml2;
+			String question;
+			String answer;
 			
-			ml = spl[0];
-			ml2 = spl[1];
+			question = spl[0];
+			answer = spl[1];
 			
 
-			String[] ms;
-			ms = spl[2].Split(","[0]);
+			String[] wrongAnswers;
+			wrongAnswers = spl[2].Split(","[0]);
 			
 			
 			if (k == 0){
 	
 				
-				GuiLibrary.ToyLabel(new Rect( 5 , 18, 90 , 25), new GUIContent("\"" + ml + "\""), buttonQuestionStyle);
+				GuiLibrary.ToyLabel(new Rect( 5 , 18, 90 , 25), new GUIContent("\"" + question + "\""), buttonQuestionStyle);
 
 				if (G.GetComponent<GameMain>().hints<5){
 					displayHintButton3 = false;
@@ -412,61 +412,61 @@ public class QuizLevelText : MonoBehaviour {
 		
 		
 				// ANSWERS
-				i2=0;
+				wrongAnswer=0;
 				if(display1){
 		       		Rect pictureAnswerRect1 = new Rect( 5 , 43 , 90 , 10);
 		       		if(correctPos == 1){
-		       			someContent = new GUIContent(""+ml2);
+		       			someContent = new GUIContent(""+answer);
 		       		}else{
-		       			someContent = new GUIContent(""+ms[i2++]);
+		       			someContent = new GUIContent(""+wrongAnswers[wrongAnswer++]);
 		       		}
 		       		
 		       		if(GuiLibrary.ToyButton(pictureAnswerRect1, someContent, pictureAnswerStyle))		
 		       		{		
-						ar = 1;
+						chosenAnswer = 1;
 		       		}
 		       	}
 
 	       		if(display2){
 		       		Rect pictureAnswerRect2 = new Rect( 5 , 43 + 11 , 90 , 10);
 		       		if(correctPos == 2){
-		       			someContent = new GUIContent(""+ml2);
+		       			someContent = new GUIContent(""+answer);
 		       		}else{
-		       			someContent = new GUIContent(""+ms[i2++]);
+		       			someContent = new GUIContent(""+wrongAnswers[wrongAnswer++]);
 		       		}
 		       		if(GuiLibrary.ToyButton(pictureAnswerRect2, someContent, pictureAnswerStyle))
 		       		{		
-						ar = 2;
+						chosenAnswer = 2;
 		       			
 		       		}
 		       	}
 		       	if(display3){
 		       		Rect pictureAnswerRect3 = new Rect( 5 , 43 + 22 , 90 , 10);
 		       		if(correctPos == 3){
-		       			someContent = new GUIContent(""+ml2);
+		       			someContent = new GUIContent(""+answer);
 		       		}else{ 
-		       			someContent = new GUIContent(""+ms[i2++]);
+		       			someContent = new GUIContent(""+wrongAnswers[wrongAnswer++]);
 		       		}
 		       		if(GuiLibrary.ToyButton(pictureAnswerRect3, someContent, pictureAnswerStyle))
 		       		{		
-						ar = 3;
+						chosenAnswer = 3;
 		       		}
 		       	}
 		       	if(display4){
 		       		Rect pictureAnswerRect4 = new Rect( 5 , 43 + 33 , 90 , 10);
 		       		if(correctPos == 4){
-		       			someContent = new GUIContent(""+ml2);
+		       			someContent = new GUIContent(""+answer);
 		       		}else{
-		       			someContent = new GUIContent(""+ms[i2++]);
+		       			someContent = new GUIContent(""+wrongAnswers[wrongAnswer++]);
 		       		}
 		       		if(GuiLibrary.ToyButton(pictureAnswerRect4, someContent, pictureAnswerStyle))
 		       		{		
-						ar = 4;
+						chosenAnswer = 4;
 		       		}
 		       	}
 	
 	
-				if (ar==correctPos){		
+				if (chosenAnswer==correctPos){		
 						G.GetComponent<GameMain>().points = G.GetComponent<GameMain>().points +1;
 						if ( G.GetComponent<GameMain>().points % 2 == 0){
 							G.GetComponent<GameMain>().hints = G.GetComponent<GameMain>().hints +1;					
@@ -474,12 +474,12 @@ public class QuizLevelText : MonoBehaviour {
 						G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos] = 1;
 						G.GetComponent<GameMain>().SaveToPlayerPrefs();
 									
-				}else if (ar>0){
+				}else if (chosenAnswer>0){
 
 					
 					System.DateTime dt = System.DateTime.Now;
-					int dt2 = 60 * dt.Hour + dt.Minute;	
-					G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos] = -dt2;
+					int minuteOfDay = 60 * dt.Hour + dt.Minute;	
+					G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+pos] = -minuteOfDay;
 					G.GetComponent<GameMain>().SaveToPlayerPrefs();
 				
 				}
@@ -491,7 +491,7 @@ public class QuizLevelText : MonoBehaviour {
 			if (k == 1){
 			
 					GuiLibrary.ToyLabel(new Rect(1 , 11, 98 , 15), new GUIContent("Perfect!"), correctAnswerStyle);
-					GuiLibrary.ToyLabel(new Rect(1 , 26, 98 , 25), new GUIContent("" + ml + " " + ml2 + "."), buttonQuestionStyle);
+					GuiLibrary.ToyLabel(new Rect(1 , 26, 98 , 25), new GUIContent("" + question + " " + answer + "."), buttonQuestionStyle);
 					
 					if(GuiLibrary.ToyButton(new Rect( 30 , 50 , 40 , 15), new GUIContent("Continue"), txtBtnListStyle)){					
 						state = -1;
@@ -504,8 +504,8 @@ public class QuizLevelText : MonoBehaviour {
 			if (k<0){
 				
 					System.DateTime dt = System.DateTime.Now;
-					int dt2 = 60 * dt.Hour + dt.Minute;	
-					int rem = G.GetComponent<GameMain>().questionLockTime - (dt2-(Mathf.Abs(k)));	
+					int minuteOfDay = 60 * dt.Hour + dt.Minute;	
+					int rem = G.GetComponent<GameMain>().questionLockTime - (minuteOfDay-(Mathf.Abs(k)));	
 			
 					GuiLibrary.ToyLabel(new Rect(1 , 11, 98 , 30), new GUIContent("Wrong!"), wrongAnswerStyle);					
 					GuiLibrary.ToyLabel(new Rect(10 , 30, 80 , 20), new GUIContent("You can try again in " + rem + " minutes!"), wrongAnswerStyle);
