@@ -536,7 +536,6 @@ public class QuizLevelText : MonoBehaviour {
 		
 		if (state==-1){
 		
-			int gotPoints = 0;
 			display1 = true;
 			display2 = true;
 			display3 = true;
@@ -553,9 +552,6 @@ public class QuizLevelText : MonoBehaviour {
 								
 					k = G.GetComponent<GameMain>().questionState[(loaded-1)*G.GetComponent<GameMain>().questionsPerLevel+i];
 	
-					if (k==1)
-						gotPoints++;
-					
 					
 					// UNFINISHED QUESTIONS FOUND!
 					if (k==0){
