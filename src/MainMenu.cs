@@ -141,24 +141,24 @@ public class MainMenu : MonoBehaviour {
 		int viewHeight = G.GetComponent<GameMain>().levelsPerWorld*12-1;
 		
 		scrollPosition = GUI.BeginScrollView(byLevel, scrollPosition, GuiLibrary.CalculateRect(0,0,90,viewHeight));
-		int question;
+		int gameLevel;
 		int level=0;
-		int ile=0;
+		int solved=0;
 		bool levelClamp=false;
-		int cmax = G.GetComponent<GameMain>().levelsPerWorld*world;
+		int firstLevel = G.GetComponent<GameMain>().levelsPerWorld*world;
 			
-		for(question=cmax;question<cmax+G.GetComponent<GameMain>().levelsPerWorld;question++) {
+		for(gameLevel=firstLevel;gameLevel<firstLevel+G.GetComponent<GameMain>().levelsPerWorld;gameLevel++) {
 			if(points>=G.GetComponent<GameMain>().levelUnlockThreshold[level]) {
-				int loopStart = G.GetComponent<GameMain>().questionsPerLevel*question;
+				int loopStart = G.GetComponent<GameMain>().questionsPerLevel*gameLevel;
 				
 				for(int i=0;i<G.GetComponent<GameMain>().questionsPerLevel;i++) {
 					int cq = loopStart+i;
 					int state = G.GetComponent<GameMain>().questionState[cq];
 					if(state==1)
-						ile++;
+						solved++;
 				}
-				if(GuiLibrary.ToyButton(new Rect(4,(level*12),86,10), new GUIContent("Level: "+(level+1)+" - "+ile+"/"+G.GetComponent<GameMain>().questionsPerLevel), levelsButtonStyle) && canTap) {
-					Application.LoadLevel(question+1);
+				if(GuiLibrary.ToyButton(new Rect(4,(level*12),86,10), new GUIContent("Level: "+(level+1)+" - "+solved+"/"+G.GetComponent<GameMain>().questionsPerLevel), levelsButtonStyle) && canTap) {
+					Application.LoadLevel(gameLevel+1);
 				}
 			} else {
 				if(levelClamp==false) {
@@ -171,7 +171,7 @@ public class MainMenu : MonoBehaviour {
 					}	
 			}
 			level=level+1;
-			ile=0;
+			solved=0;
 		}
 		
 		GUI.EndScrollView();
